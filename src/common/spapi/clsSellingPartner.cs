@@ -90,7 +90,7 @@ namespace common.spapi
             string sResponse = "";
             List<Parameter> lstHeaders = new List<Parameter>();
 
-            var client = new RestClient("https://api.amazon.com");
+            var client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["LwaEndpoint"] ?? "https://api.amazon.com");
             var request = new RestRequest("/auth/o2/token", Method.Post);
             // The fourth argument asks RestSharp to URL-encode the value. The token endpoint reads
             // these as form fields of the POST body.
@@ -156,7 +156,7 @@ namespace common.spapi
             var token = await getAccessToken();
             if (token.Item1)
             {
-                var client = new RestClient("https://sellingpartnerapi-fe.amazon.com");
+                var client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["SpApiEndpoint"] ?? "https://sellingpartnerapi-fe.amazon.com");
                 var request = new RestRequest(_path, _method);
                 // The header is read from the field getAccessToken just set. A failed token call
                 // that still returned success keeps the earlier token.
