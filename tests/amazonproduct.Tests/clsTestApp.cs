@@ -11,11 +11,24 @@ using System.Windows.Forms;
 using amazonproduct;
 using common;
 using MySqlConnector;
+using Xunit;
+using Xunit.Abstractions;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Xunit.TestCollectionOrderer("amazonproduct.Tests.clsLicenseTestsFirst", "amazonproduct.Tests")]
 
 namespace amazonproduct.Tests
 {
+    /// <summary>
+    /// 起動(Program.Main)の設定読み込みはAPI呼び出しより前に行う。Mono では RestSharp が最初に
+    /// クエリをURLエンコードした時に System.Web が読み込まれ、以後 App.config の設定が読めなくなる
+    /// </summary>
+    public class clsLicenseTestsFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> _collections)
+            => _collections.OrderBy(c => c.DisplayName.EndsWith(".LicenseTests") ? 0 : 1);
+    }
+
     /// <summary>
     /// 期限切れのライセンス行を作り、認証後の状態（Load）から始めるテスト用ライセンス
     /// </summary>

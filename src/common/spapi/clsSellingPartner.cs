@@ -41,6 +41,14 @@ namespace common.spapi
         public string AWSRegion { get; set; } = "us-west-2";
 
         /// <summary>
+        /// Hosts of Login with Amazon and the API, from App.config (LwaEndpoint, SpApiEndpoint) when
+        /// set, else Amazon's. Read once, before any call: under Mono the first query value that
+        /// RestSharp URL-encodes loads System.Web, whose configuration then replaces appSettings.
+        /// </summary>
+        static readonly string LwaEndpoint = System.Configuration.ConfigurationManager.AppSettings["LwaEndpoint"] ?? "https://api.amazon.com";
+        static readonly string SpApiEndpoint = System.Configuration.ConfigurationManager.AppSettings["SpApiEndpoint"] ?? "https://sellingpartnerapi-fe.amazon.com";
+
+        /// <summary>
         /// Each limiter lets one call through per interval. The interval is replaced at run time
         /// from the x-amzn-RateLimit-Limit header, so these fields are not fixed after
         /// construction.
@@ -90,7 +98,7 @@ namespace common.spapi
             string sResponse = "";
             List<Parameter> lstHeaders = new List<Parameter>();
 
-            var client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["LwaEndpoint"] ?? "https://api.amazon.com");
+            var client = new RestClient(LwaEndpoint);
             var request = new RestRequest("/auth/o2/token", Method.Post);
             // The fourth argument asks RestSharp to URL-encode the value. The token endpoint reads
             // these as form fields of the POST body.
@@ -156,7 +164,7 @@ namespace common.spapi
             var token = await getAccessToken();
             if (token.Item1)
             {
-                var client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["SpApiEndpoint"] ?? "https://sellingpartnerapi-fe.amazon.com");
+                var client = new RestClient(SpApiEndpoint);
                 var request = new RestRequest(_path, _method);
                 // The header is read from the field getAccessToken just set. A failed token call
                 // that still returned success keeps the earlier token.
