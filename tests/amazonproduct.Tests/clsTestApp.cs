@@ -116,7 +116,7 @@ namespace amazonproduct.Tests
                 timer.Dispose();
                 done.Set();
             });
-            if (!done.Wait(TimeSpan.FromSeconds(40))) throw new TimeoutException("the message loop did not end");
+            if (!done.Wait(TimeSpan.FromSeconds(40))) throw new TimeoutException("the message loop did not end: " + string.Join(" / ", Messages) + " / " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text + (f is frmApp app ? ":" + Control<Label>(app, "lblProgressMessage").Text : ""))));
             if (error != null) throw new TargetInvocationException(error);
         }
 
