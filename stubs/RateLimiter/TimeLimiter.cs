@@ -1,6 +1,7 @@
 // Stand-in for the NuGet packages RateLimiter and ComposableAsync, which NuGet does not serve here.
 // Only the members that clsSellingPartner calls: TimeLimiter.GetFromMaxCountByInterval and
-// "await limiter", letting at most the given count of passes through in any such interval.
+// "await limiter", letting at most the given count of passes through in any such interval
+// (System.Threading.RateLimiting's windows move in segments, which can let more through).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -78,12 +78,7 @@ namespace amazonproduct.Tests
             var license = new clsTestLicense();
             RunApp(license, async form =>
             {
-                Control<RadioButton>(form, "rdoSpClient").Checked = true;
-                Control<TextBox>(form, "txtSpAccessKeyId").Text = " AK1 ";
-                Control<TextBox>(form, "txtSpSecretAccessKey").Text = "SK1";
-                Control<TextBox>(form, "txtSpClientId").Text = "CI1";
-                Control<TextBox>(form, "txtSpClientSecret").Text = "CS1";
-                Control<TextBox>(form, "txtSpRefreshtoken").Text = "RT1";
+                SetOwnKeys(form, " AK1 ", "SK1", "CI1", "CS1", "RT1");
                 await Click(form, "btnSettingSave");
             });
             Assert.Equal(Setting, license.Column("setting"));

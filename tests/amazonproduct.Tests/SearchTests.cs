@@ -26,15 +26,7 @@ namespace amazonproduct.Tests
             if (Directory.Exists("output")) Directory.Delete("output", true);
             RunApp(_license, async form =>
             {
-                if (_ownkeys)
-                {
-                    Control<RadioButton>(form, "rdoSpClient").Checked = true;
-                    Control<TextBox>(form, "txtSpAccessKeyId").Text = "AKIASTANDIN00000001";
-                    Control<TextBox>(form, "txtSpSecretAccessKey").Text = "standinSecretAccessKey0000000000000001";
-                    Control<TextBox>(form, "txtSpClientId").Text = "amzn1.application-oa2-client.standin0001";
-                    Control<TextBox>(form, "txtSpClientSecret").Text = "standin-client-secret-0001";
-                    Control<TextBox>(form, "txtSpRefreshtoken").Text = "Atzr|standin-refresh-token-0001";
-                }
+                if (_ownkeys) SetOwnKeys(form, "AKIASTANDIN00000001", "standinSecretAccessKey0000000000000001", "amzn1.application-oa2-client.standin0001", "standin-client-secret-0001", "Atzr|standin-refresh-token-0001");
                 Control<TextBox>(form, "txtSearchKeyword").Text = _keyword;
                 Control<TextBox>(form, "txtSearchAsin").Text = _asins;
                 if (_stop)
@@ -151,11 +143,10 @@ namespace amazonproduct.Tests
             Messages.Clear();
             RunApp(license, async form =>
             {
-                Control<RadioButton>(form, "rdoSpClient").Checked = true;
+                SetOwnKeys(form, "AKIASTANDIN00000001", "standinSecretAccessKey0000000000000001", "amzn1.application-oa2-client.standin0001", "standin-client-secret-0001");
                 Control<TextBox>(form, "txtSearchKeyword").Text = "ボトル";
                 await Click(form, "btnSearchStart");
-                foreach (var s in new[] { "txtSpAccessKeyId", "txtSpSecretAccessKey", "txtSpClientId", "txtSpClientSecret", "txtSpRefreshtoken" })
-                    Control<TextBox>(form, s).Text = "wrong";
+                SetOwnKeys(form, "AKIASTANDIN00000001", "standinSecretAccessKey0000000000000001", "amzn1.application-oa2-client.standin0001", "standin-client-secret-0001", "Atzr|wrong");
                 await Click(form, "btnSearchStart");
             });
             Assert.Equal(new[]

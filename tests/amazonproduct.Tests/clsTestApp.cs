@@ -144,6 +144,16 @@ namespace amazonproduct.Tests
             => (T)typeof(frmApp).GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_form);
 
         /// <summary>
+        /// 自分のAPIキーを選び、キー（アクセスキーID、シークレット、クライアントID、機密情報、リフレッシュトークンの順）を入力
+        /// </summary>
+        protected static void SetOwnKeys(frmApp _form, params string[] _keys)
+        {
+            Control<RadioButton>(_form, "rdoSpClient").Checked = true;
+            var names = new[] { "txtSpAccessKeyId", "txtSpSecretAccessKey", "txtSpClientId", "txtSpClientSecret", "txtSpRefreshtoken" };
+            for (var i = 0; i < _keys.Length; i++) Control<TextBox>(_form, names[i]).Text = _keys[i];
+        }
+
+        /// <summary>
         /// ボタンを押し、処理中パネルが消えるまで待つ
         /// </summary>
         protected static async Task Click(frmApp _form, string _button)
