@@ -130,7 +130,7 @@ namespace amazonproduct.Tests
             var license = new clsTestLicense();
             Assert.Null(Search(license, " "));
             Assert.Null(Search(license, "", string.Join("\n", Enumerable.Repeat("B0STAND001", 2001))));
-            Assert.Null(Search(license, new string('a', 9000)));
+            Assert.Null(Search(license, new string('あ', 1000)));
             Assert.Equal(new[]
             {
                 "キーワード、またはASINが指定されていません。\nどちらかを指定してから[商品検索開始]ボタンを押してください。",
