@@ -293,9 +293,9 @@ namespace amazonproduct
                     catch(OperationCanceledException) { }
 
                     // タスク終了後に途中で処理を中止されていたら
-                    if ((this.ctsCommon.Token.IsCancellationRequested) && (lstCatalogItem.Count != 0))
+                    if (this.ctsCommon.Token.IsCancellationRequested)
                     {
-                        if (MessageBox.Show(this, "途中まで取得した商品情報があります。\n保存しますか？", System.Reflection.Assembly.GetExecutingAssembly().GetName().Name, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
+                        if ((lstCatalogItem.Count == 0) || (MessageBox.Show(this, "途中まで取得した商品情報があります。\n保存しますか？", System.Reflection.Assembly.GetExecutingAssembly().GetName().Name, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No))
                         {
                             // CancelException skips saving but still reaches the cleanup at the
                             // end, so the progress panel is hidden either way.
@@ -479,9 +479,8 @@ namespace amazonproduct
                                     // Category
                                     var strCategory = string.Join("\n", from b in item.browseClassification select b.title);
 
-                                    // If any field throws (for example a null bullet_point list),
-                                    // the whole item is skipped without notice, yet the counter
-                                    // still advances.
+                                    // A null bullet_point list is written as an empty cell;
+                                    // string.Join would throw and the catch would drop the item.
                                     try
                                     {
                                         // 各値セット
@@ -489,7 +488,7 @@ namespace amazonproduct
                                         tmpRow.Add(strJan);
                                         tmpRow.Add(item.item_name);
                                         tmpRow.Add(item.product_description);
-                                        tmpRow.Add(string.Join("\n", item.bullet_point));
+                                        tmpRow.Add(string.Join("\n", item.bullet_point ?? new List<string>()));
                                         tmpRow.Add(item.color);
                                         tmpRow.Add(item.size);
                                         tmpRow.Add(item.style);
